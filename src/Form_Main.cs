@@ -865,8 +865,9 @@ namespace DRALANO
                     sel1 += 10;
                     sel += sel1;
                 }
-                richTextBox_buf.SelectionStart = sel;
-                richTextBox_buf.SelectionLength = 2;
+                /* 只在选区变化时赋值, 避免SelectionChanged无限递归 */
+                if (richTextBox_buf.SelectionStart != sel) richTextBox_buf.SelectionStart = sel;
+                if (richTextBox_buf.SelectionLength != 2) richTextBox_buf.SelectionLength = 2;
             }
             else
             {
@@ -874,7 +875,7 @@ namespace DRALANO
                 {
                     richTextBox_buf.SelectionStart -= 1;
                 }
-                richTextBox_buf.SelectionLength = 1;
+                if (richTextBox_buf.SelectionLength != 1) richTextBox_buf.SelectionLength = 1;
             }
         }
 
