@@ -1338,14 +1338,18 @@ namespace DRALANO
                         Thread.Sleep(300);          /* 延时一下,防止报告文件正在被另一个进程使用 */
                         file_old_time = f.LastWriteTime.ToString();  /* 导入文件时间 */
 
-                        Display_Info("------自动导入文件------");
-                        Load_To_Device();
-                        Thread.Sleep(300);                /* 延时一下,为了外部短时内重复烧写改变 */
-                        /* 自动烧写 */
-                        if (checkBox_Change_Program.Checked)
+                        /* 导入和烧写交给界面线程执行, Mono下其它线程刷新控件会卡死 */
+                        EndInvoke(BeginInvoke(new MethodInvoker(() =>
                         {
-                            Send_Auto_Prog_Command();
-                        }
+                            Display_Info("------自动导入文件------");
+                            Load_To_Device();
+                            Thread.Sleep(300);                /* 延时一下,为了外部短时内重复烧写改变 */
+                            /* 自动烧写 */
+                            if (checkBox_Change_Program.Checked)
+                            {
+                                Send_Auto_Prog_Command();
+                            }
+                        })));
                     }
                 }
             }
@@ -1355,13 +1359,24 @@ namespace DRALANO
             while (true)
             {
                 Thread.Sleep(Ad_Speed);
-                /* 让label_Ad每次向左移动1像素 */
-                label_Ad.Left -= 1;
-                /* 如果label_Ad移出窗体左边框,就回设其Left值到右边,这样就形成走马灯效果 */
-                if (label_Ad.Right < 0)
+                /* 在界面线程中移动label_Ad, Mono下其它线程刷新控件会破坏界面库的内存 */
+                try
                 {
-                    label_Ad.Text = Ad_Text;
-                    label_Ad.Left = this.Width;
+                    EndInvoke(BeginInvoke(new MethodInvoker(() =>
+                    {
+                        /* 让label_Ad每次向左移动1像素 */
+                        label_Ad.Left -= 1;
+                        /* 如果label_Ad移出窗体左边框,就回设其Left值到右边,这样就形成走马灯效果 */
+                        if (label_Ad.Right < 0)
+                        {
+                            label_Ad.Text = Ad_Text;
+                            label_Ad.Left = this.Width;
+                        }
+                    })));
+                }
+                catch
+                {
+                    return;     /* 窗体已关闭 */
                 }
             }
         }
