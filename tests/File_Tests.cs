@@ -167,6 +167,7 @@ namespace DRALANO.Tests
             {
                 w.Click("checkBox_Auto_Load");
                 w.Click("checkBox_Change_Program");
+                Thread.Sleep(1000);     /* 等文件变动线程回到等待, 之后的测试会清空file_route */
             }
         }
     }

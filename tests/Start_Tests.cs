@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -70,6 +71,7 @@ namespace DRALANO.Tests
             Assert.Equal("开", IniFile.Read_Ini("DRALANO", "变动编程", Ini("dralano.ini")));
             w.Click("checkBox_Auto_Load");
             w.Click("checkBox_Change_Program");
+            Thread.Sleep(1000);     /* 等文件变动线程回到等待, 之后的测试会清空file_route */
 
             IniFile.Write_Ini("DRALANO", "自动导入", "开", Ini("dralano.ini"));
             Main_Window next = new Main_Window();
