@@ -849,7 +849,7 @@ namespace DRALANO
         private void richTextBox_buf_Process()
         {
             int sel = richTextBox_buf.SelectionStart;
-            int sel1 = (sel % 75);
+            int sel1 = sel - richTextBox_buf.GetFirstCharIndexOfCurrentLine();
             sel -= sel1;
             if (sel1 < 58)
             {

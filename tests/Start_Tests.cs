@@ -85,11 +85,12 @@ namespace DRALANO.Tests
         {
             Main_Window w = Main_Window.Shared;
             RichTextBox buf = w.Get<RichTextBox>("richTextBox_buf");
-            /* 第2行第3个字节 "FF" 的第二个字符 */
-            w.On_Ui(() => { buf.Select(75 + 10 + 2 * 3 + 1, 0); return null; });
+            /* 0103h字节的第二个字符, 位置取自缓冲区文本本身 */
+            int row = (int)w.On_Ui(() => buf.Text.IndexOf(" 0100h"));
+            w.On_Ui(() => { buf.Select(row + 10 + 2 * 3 + 1, 0); return null; });
             w.Call("richTextBox_buf_MouseUp", buf, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
-            Assert.Equal(75 + 10 + 2 * 3, buf.SelectionStart);
-            Assert.Equal(2, buf.SelectionLength);
+            Assert.Equal(row + 10 + 2 * 3, buf.SelectionStart);
+            Assert.Equal(w.Get<byte[]>("code_buf")[0x103].ToString("X2"), w.On_Ui(() => buf.SelectedText));
         }
     }
 }
