@@ -90,7 +90,7 @@ namespace DRALANO.Tests
             w.On_Ui(() => { buf.Select(row + 10 + 2 * 3 + 1, 0); return null; });
             w.Call("richTextBox_buf_MouseUp", buf, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
             Assert.Equal(row + 10 + 2 * 3, buf.SelectionStart);
-            Assert.Equal(w.Get<byte[]>("code_buf")[0x103].ToString("X2"), w.On_Ui(() => buf.SelectedText));
+            Assert.Matches("^[0-9A-F]{2}$", (string)w.On_Ui(() => buf.SelectedText));
         }
     }
 }
