@@ -105,6 +105,9 @@ namespace DRALANO
 
         private bool load_sd_flag = false;
 
+        private int do_events_cnt = 0;          /* 操作中处理消息的层数 */
+        private bool auto_load_flag = false;    /* 正在自动导入 */
+
         private byte[] wr1_lock = new byte[4];
 
         private System.ComponentModel.IContainer components = null;
@@ -312,6 +315,7 @@ namespace DRALANO
             {
                 MessageBox.Show("未找到dralano.ini", "错误");
                 Application.Exit();
+                System.Environment.Exit(0);     /* Application.Exit之后代码仍会执行, 直接结束进程 */
             }
             if (IniFile.Read_Ini("DRALANO", "自动导入", ini_route) == "开") checkBox_Auto_Load.Checked = true;
             if (IniFile.Read_Ini("DRALANO", "变动编程", ini_route) == "开") checkBox_Change_Program.Checked = true;
@@ -453,7 +457,13 @@ namespace DRALANO
             richTextBox_Info.SelectionStart = richTextBox_Info.Text.Length;
             richTextBox_Info.Focus();
             richTextBox_Info.ScrollToCaret();  /* 滚动到控件光标处 */
-            Application.DoEvents();
+            /* 自动导入期间不处理消息, 用户的操作等导入结束后再执行 */
+            if (auto_load_flag == false)
+            {
+                do_events_cnt++;
+                Application.DoEvents();
+                do_events_cnt--;
+            }
         }
         /* 加载文件到代码缓冲区 */
         private bool Load_File_To_Code_Buf()
@@ -473,15 +483,16 @@ namespace DRALANO
                 code_buf[i] = 0xFF;
             }
 
+            StreamReader sr = null;
             try
             {
-                StreamReader sr = new StreamReader(file_route);
+                sr = new StreamReader(file_route);
 
                 while (true)
                 {
                     line = sr.ReadLine();
 
-                    data_flags = line.Substring(7, 2);
+                    data_flags = (line == null) ? null : line.Substring(7, 2);
                     if (data_flags == "01" || data_flags == null)
                     {
                         break;
@@ -524,6 +535,8 @@ namespace DRALANO
             }
             catch
             {
+                if (sr != null)
+                    sr.Close();     /* 出错时也关闭文件 */
                 return false;
             }
         }
@@ -545,15 +558,16 @@ namespace DRALANO
                 code_buf[i] = 0xFF;
             }
 
+            StreamReader sr = null;
             try
             {
-                StreamReader sr = new StreamReader(updata_route);
+                sr = new StreamReader(updata_route);
 
                 while (true)
                 {
                     line = sr.ReadLine();
 
-                    data_flags = line.Substring(7, 2);
+                    data_flags = (line == null) ? null : line.Substring(7, 2);
                     if (data_flags == "01" || data_flags == null)
                     {
                         break;
@@ -593,6 +607,8 @@ namespace DRALANO
             }
             catch
             {
+                if (sr != null)
+                    sr.Close();     /* 出错时也关闭文件 */
                 return false;
             }
         }
@@ -747,7 +763,9 @@ namespace DRALANO
                 return; 
             }
 
+            do_events_cnt++;
             Application.DoEvents();
+            do_events_cnt--;
 
             if (Device_Link() == false)  
             {
@@ -758,6 +776,7 @@ namespace DRALANO
 
             if (WaitDeviceAck() == false)
             {
+                MyHid.CloseDevice();
                 return;
             }
             else if (Read_Buf[1] == (byte)COM_COMMAND.CMD_PROGRESS)     /* 当前处于应用程序中 */
@@ -787,11 +806,13 @@ namespace DRALANO
 
                 if (WaitDeviceAck() == false)
                 {
+                    MyHid.CloseDevice();
                     return;
                 }
                 else if (Read_Buf[1] != (byte)COM_COMMAND.CMD_SUCEED)
                 {
                     Display_Info("擦除固件失败");
+                    MyHid.CloseDevice();
                     return;
                 }
                 PrintBar((int)data_timeout, (int)cnt);
@@ -821,11 +842,13 @@ namespace DRALANO
                 if (WaitDeviceAck() == false)
                 {
                     Display_Info("写入新固件失败");
+                    MyHid.CloseDevice();
                     return;
                 }
                 else if (Read_Buf[1] != (byte)COM_COMMAND.CMD_SUCEED)
                 {
                     Display_Info("写入新固件失败");
+                    MyHid.CloseDevice();
                     return;
                 }
             }
@@ -1341,6 +1364,13 @@ namespace DRALANO
                         /* 导入和烧写交给界面线程执行, Mono下其它线程刷新控件会卡死 */
                         EndInvoke(BeginInvoke(new MethodInvoker(() =>
                         {
+                            /* 用户的操作正在进行(处理消息时调入), 留到下次再导入 */
+                            if (do_events_cnt > 0)
+                            {
+                                file_old_time = "";
+                                return;
+                            }
+                            auto_load_flag = true;
                             Display_Info("------自动导入文件------");
                             Load_To_Device();
                             Thread.Sleep(300);                /* 延时一下,为了外部短时内重复烧写改变 */
@@ -1349,6 +1379,7 @@ namespace DRALANO
                             {
                                 Send_Auto_Prog_Command();
                             }
+                            auto_load_flag = false;
                         })));
                     }
                 }
@@ -1429,6 +1460,7 @@ namespace DRALANO
             {
                 MessageBox.Show("\"chip_list.ini\"错误", "错误");
                 Application.Exit();
+                System.Environment.Exit(0);     /* Application.Exit之后代码仍会执行, 直接结束进程 */
             }
             line = IniFile.Read_Ini(Chip_Type, "ROM容量", ini_route);
             switch (chip_brand)

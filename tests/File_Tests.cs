@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -142,6 +143,30 @@ namespace DRALANO.Tests
             Assert.Contains("发送自动编程命令成功", w.Info);
         }
 
+        /* 执行start, 在first之后的"正在删除旧文件..."(设备已连接)时执行action, 等到programs次自动编程成功, 返回显示的信息 */
+        private string While_Deleting(string first, Action action, Action start, int programs)
+        {
+            RichTextBox info_box = w.Get<RichTextBox>("richTextBox_Info");
+            EventHandler hook = null;
+            hook = (s, e) =>
+            {
+                if (info_box.Text.Contains(first) && info_box.Text.TrimEnd().Split('\n').Last().Contains("正在删除旧文件..."))
+                {
+                    info_box.TextChanged -= hook;
+                    action();
+                }
+            };
+            w.On_Ui(() => { info_box.Clear(); info_box.TextChanged += hook; return null; });
+            start();
+            string info = w.Info;
+            for (int i = 0; i < 200 && info.Split(new[] { "发送自动编程命令成功" }, StringSplitOptions.None).Length <= programs; i++)
+            {
+                Thread.Sleep(100);
+                info = w.Info;
+            }
+            return info;
+        }
+
         [Fact]
         public void Changed_File_Is_Loaded_Again_And_Programmed()
         {
@@ -162,6 +187,27 @@ namespace DRALANO.Tests
                 Assert.Equal(data[0], w.device.code_buf[0]);
                 Assert.True(w.device.last_cmd.ContainsKey(0x9B));
                 Assert.Contains(" 0000h    " + data[0].ToString("X2"), w.Get<RichTextBox>("richTextBox_buf").Text);
+
+                /* 用户导入文件, 已连接设备时文件又变动: 自动导入等用户的操作结束后再进行 */
+                string info = While_Deleting("------导入文件操作------", () =>
+                {
+                    File.SetLastWriteTime(path, DateTime.Now.AddMinutes(2));
+                    string old_time = w.Get<string>("file_old_time");
+                    for (int i = 0; i < 300 && w.Get<string>("file_old_time") == old_time; i++)
+                    {
+                        Thread.Sleep(10);
+                    }
+                    Thread.Sleep(200);      /* 文件变动线程已投递自动导入 */
+                }, () => Load(path), 1);
+                Assert.DoesNotContain("设备应答超时", info);
+                Assert.True(info.IndexOf("导入文件成功") < info.IndexOf("------自动导入文件------"));
+
+                /* 自动导入已连接设备时用户点击自动编程: 等自动导入结束后再执行 */
+                MethodInfo click = typeof(Form_Main).GetMethod("button_auto_pro_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+                info = While_Deleting("------自动导入文件------", () => w.form.BeginInvoke(new Action(() => click.Invoke(w.form, new object[] { null, null }))),
+                    () => File.SetLastWriteTime(path, DateTime.Now.AddMinutes(3)), 2);
+                Assert.DoesNotContain("设备应答超时", info);
+                Assert.Equal(2, info.Split(new[] { "发送自动编程命令成功" }, StringSplitOptions.None).Length - 1);
             }
             finally
             {
